@@ -246,7 +246,10 @@ namespace MvvmManipulatorDemo.Views
             {
                 convexHullPoints.Children.Clear();
 
-
+                if (showPointWithoutZ)
+                {
+                    _viewModel.Create(showPointWithoutZ);
+                }
 
                 foreach (var linesVisual3D in VModelVisual.GetLinesVisual(_viewModel.VModel))
                 {
@@ -447,7 +450,7 @@ namespace MvvmManipulatorDemo.Views
         {
             var listId = GetListVPointById().Select(c => c.Id).Take(3).ToList();
             _viewModel.VModel.AddTriangle(listId);
-            var newTriangle = _viewModel.VModel.Triangles.Last();
+            var newTriangle = _viewModel.VModel.BaseTriangles.Last();
             var testLines = newTriangle.GetLinesVisual(System.Windows.Media.Colors.Blue);
             foreach (var linesVisual3D in testLines)
             {
@@ -830,6 +833,10 @@ namespace MvvmManipulatorDemo.Views
         private void ShowVPolygonOfPoints(object sender, RoutedEventArgs e)
         {
             var listPoints = GetListVPointById();
+            foreach (var linesVisual3D in _vPoints3D.GetLinesFromPoints(listPoints, System.Windows.Media.Colors.Blue))
+            {
+                lineOfManyPointsViewPort.Children.Add(linesVisual3D);
+            }
         }
 
 

@@ -26,10 +26,10 @@ namespace MIConvexHull
         /// <summary>
         /// Fewer than four points, or points all in one plane, give a hull with no faces.
         /// </summary>
-        public static ConvexHull<TVertex, DefaultConvexFace<TVertex>> Create<TVertex>(IList<TVertex> data, ConvexHullComputationConfig config = null)
+        public static ConvexHull<TVertex, DefaultConvexFace<TVertex>> Create<TVertex>(IList<TVertex> data)
             where TVertex : IVertex
         {
-            double tolerance = (config ?? new ConvexHullComputationConfig()).PlaneDistanceTolerance;
+            const double tolerance = 1e-10;
             var hull = new ConvexHull<TVertex, DefaultConvexFace<TVertex>> { Faces = new List<DefaultConvexFace<TVertex>>() };
             var p = data.Select(c => c.Position).ToList();
             if (p.Count < 4)

@@ -44,11 +44,6 @@ namespace MIConvexHull
 
     public class ConvexHullComputationConfig
     {
-        public ConvexHullComputationConfig()
-        {
-            PlaneDistanceTolerance = 1e-10;
-        }
-
         /// <summary>
         /// With PreventIntegerOverflow the points are moved so that their centroid is the origin
         /// before they are computed, which keeps surveyed coordinates small.

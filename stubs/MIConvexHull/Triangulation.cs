@@ -53,8 +53,8 @@ namespace MIConvexHull
         public double PlaneDistanceTolerance { get; set; }
 
         /// <summary>
-        /// When set, each coordinate is shifted by a value it returns, which breaks ties between
-        /// points on one circle.
+        /// Kept for the caller that sets it; no shift is applied, because NetTopologySuite's
+        /// triangulation needs none to break ties between points on one circle or one line.
         /// </summary>
         public Func<double> PointTranslationGenerator { get; set; }
 
@@ -103,11 +103,6 @@ namespace MIConvexHull
             foreach (var vertex in data)
             {
                 var site = new Coordinate(vertex.Position[0] - offsetX, vertex.Position[1] - offsetY);
-                if (config.PointTranslationGenerator != null)
-                {
-                    site.X += config.PointTranslationGenerator();
-                    site.Y += config.PointTranslationGenerator();
-                }
                 if (!vertexOfSite.ContainsKey(site))
                 {
                     vertexOfSite.Add(site, vertex);
@@ -130,8 +125,7 @@ namespace MIConvexHull
                 cells.Add(new TCell { Vertices = new[] { vertexOfSite[a], vertexOfSite[b], vertexOfSite[c] } });
             }
 
-            // The shift turns points on one line into thin triangles, so flatness is judged on the
-            // caller's own coordinates.
+            // Points all on one line give no triangle with an area.
             if (!cells.Any(c => Math.Abs(Turn(c.Vertices[0].Position, c.Vertices[1].Position, c.Vertices[2].Position)) > config.PlaneDistanceTolerance))
             {
                 throw new ArgumentException("The triangulation needs points that are not all on one line.");

@@ -86,12 +86,7 @@ namespace HelixToolkit.Wpf
             }
         }
 
-        public MeshGeometry3D ToMesh()
-        {
-            return ToMesh(false);
-        }
-
-        public MeshGeometry3D ToMesh(bool freeze)
+        public MeshGeometry3D ToMesh(bool freeze = false)
         {
             var mesh = new MeshGeometry3D
             {

@@ -131,7 +131,7 @@ namespace MvvmManipulatorDemo.ViewModels
                 var point = VModel.VPoints.Where(c => c.Id == vertex.Id).FirstOrDefault();
                 if (showPointWithoutZ && point != null)
                 {
-                    point.Point3D = new Point3D { X = point.Point3D.X, Y = point.Point3D.Y, Z = 0 };
+                    point = new VPoint(point.Id, new Point3D { X = point.Point3D.X, Y = point.Point3D.Y, Z = 0 });
                 }
 
                 if (point != null)
@@ -259,6 +259,7 @@ namespace MvvmManipulatorDemo.ViewModels
             this.VModel = new VModel();
             this.VModel.VPoints = listPoints.ToList();
 
+            this.GridLineMaxWidth = 20;
             this.UpdateGridLine();
             this.UpdatePointsInModel3D();
         }

@@ -111,7 +111,7 @@ namespace MvvmManipulatorDemo.ViewModels
 
         #endregion
 
-        public string ToString()
+        public override string ToString()
         {
             return string.Format("@@{0},{1};\t{2}", this.Point1.Id, this.Point2.Id,this.Notes);
         }

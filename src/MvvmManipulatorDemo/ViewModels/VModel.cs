@@ -53,9 +53,9 @@ namespace MvvmManipulatorDemo.ViewModels
 
         public void Centerlize(double Z = 100000)
         {
-            double averX = VPoints.Sum(c => c.Point3D.X) / VPoints.Count() + 1;
-            double averY = VPoints.Sum(c => c.Point3D.Y) / VPoints.Count() + 1;
-            double averZ = VPoints.Sum(c => c.Point3D.Z) / VPoints.Count() + 1;
+            double averX = VPoints.Sum(c => c.Point3D.X) / VPoints.Count();
+            double averY = VPoints.Sum(c => c.Point3D.Y) / VPoints.Count();
+            double averZ = VPoints.Sum(c => c.Point3D.Z) / VPoints.Count();
 
             if (Z != 100000)
             {
@@ -114,7 +114,13 @@ namespace MvvmManipulatorDemo.ViewModels
         public IList<VLine> OrderCoverLine(IList<VLine> listLine)
         {
             List<VLine> result = new List<VLine>();
+            if (!listLine.Any())
+            {
+                return result;
+            }
+
             VLine first = listLine.First();
+            result.Add(first);
 
             for (int i = 1; i < listLine.Count(); i++)
             {
@@ -139,6 +145,11 @@ namespace MvvmManipulatorDemo.ViewModels
             var cheLine = GetCoverLine();
             List<VLine> baseLines = new List<VLine>();
             BaseTriangles.Clear();
+            if (!cheLine.Any())
+            {
+                return result;
+            }
+
             foreach (var line in cheLine)
             {
                 var p1 = new VPoint(line.Point1.Id,

@@ -89,9 +89,10 @@ namespace MvvmManipulatorDemo.Views
             ConsoleLog.Text = _dataConvertion.Log;
 
 
-            if (_viewModel.VModel.VPoints.Count() == 0)
+            if (fileAction == FileAction.OpenFile || _viewModel.VModel.VPoints.Count() == 0)
             {
                 _viewModel = new ShellViewModel(_dataConvertion.ListPoints);
+                DataContext = _viewModel;
             }
             else
             {
@@ -111,6 +112,7 @@ namespace MvvmManipulatorDemo.Views
             {
                 var fileReader = new StreamReader(dialog.FileName);
                 var fileValue = fileReader.ReadToEnd();
+                fileReader.Close();
 
                 var vModelFile = new VModelFile(fileValue);
                 _viewModel.VModel = vModelFile.VModel;
@@ -473,22 +475,30 @@ namespace MvvmManipulatorDemo.Views
             var listPoints = new List<VPoint>();
             string[] listIdStr = listPointId.Text.Split(',');
 
-            foreach (string idStr in listIdStr)
+            try
             {
-                if (idStr.Contains('-'))
+                foreach (string idStr in listIdStr)
                 {
-                    var firstId = int.Parse(idStr.Split('-').First());
-                    var lastId = int.Parse(idStr.Split('-').ElementAt(1));
-
-                    for (int i = firstId; i <= lastId; i++)
+                    if (idStr.Contains('-'))
                     {
-                        listIds.Add(i);
+                        var firstId = int.Parse(idStr.Split('-').First());
+                        var lastId = int.Parse(idStr.Split('-').ElementAt(1));
+
+                        for (int i = firstId; i <= lastId; i++)
+                        {
+                            listIds.Add(i);
+                        }
+                    }
+                    else if(!string.IsNullOrEmpty(idStr))
+                    {
+                        listIds.Add(int.Parse(idStr));
                     }
                 }
-                else if(!string.IsNullOrEmpty(idStr))
-                {
-                    listIds.Add(int.Parse(idStr));
-                }
+            }
+            catch (Exception)
+            {
+                MessageBox.Show("Hãy điền đúng Id của điểm!");
+                return new List<VPoint>();
             }
 
             double standardZ = 0;
@@ -524,7 +534,12 @@ namespace MvvmManipulatorDemo.Views
 
         private void RemovePoint_Click(object sender, RoutedEventArgs e)
         {
-            var ids = int.Parse(pointId.Text);
+            int ids;
+            if (!int.TryParse(pointId.Text, out ids))
+            {
+                MessageBox.Show("Hãy điền đúng Id của điểm!");
+                return;
+            }
             _viewModel.RemovePoints(new List<int> { ids });
 
             ShowOnViewPort();
@@ -595,6 +610,11 @@ namespace MvvmManipulatorDemo.Views
 
         private void showMaxMinPoints(object sender, RoutedEventArgs e)
         {
+            if (!_viewModel.VModel.VPoints.Any())
+            {
+                return;
+            }
+
             var listMaxMinLine = new List<VLine>
             {
                 new VLine(_viewModel.VModel.MaxXPoint, _viewModel.VModel.MinXPoint),                
@@ -701,6 +721,11 @@ namespace MvvmManipulatorDemo.Views
 
         private void ProcessCalculating(object sender, RoutedEventArgs e)
         {
+            if (!_viewModel.VModel.VPoints.Any())
+            {
+                return;
+            }
+
             var volume = VolumeCalculator.VolumeOfMesh_Method2(_viewModel.VModel,  _viewModel.VModel.MinZPoint.Point3D.Z);
 
             var log = string.Format("Tổng thể tích là {0} m3 \r\n ", volume );
@@ -734,6 +759,10 @@ namespace MvvmManipulatorDemo.Views
             convexHullPoints.Children.Clear();
 
             ProcessConvexHull(sender, e);
+            if (!_viewModel.VModel.VPoints.Any())
+            {
+                return;
+            }
             double standardZ = _viewModel.VModel.MinZPoint.Point3D.Z;
 
             if (!string.IsNullOrEmpty(txtStandardZ.Text))
@@ -795,17 +824,21 @@ namespace MvvmManipulatorDemo.Views
                     {
                         var fileReader = new StreamReader(dialog.FileNames[0]);
                         pointStr = fileReader.ReadToEnd();
+                        fileReader.Close();
 
                         fileReader = new StreamReader(dialog.FileNames[1]);
                         pointGuideStr = fileReader.ReadToEnd();
+                        fileReader.Close();
                     }
                     else
                     {
                         var fileReader = new StreamReader(dialog.FileNames[1]);
                         pointStr = fileReader.ReadToEnd();
+                        fileReader.Close();
 
                         fileReader = new StreamReader(dialog.FileNames[0]);
                         pointGuideStr = fileReader.ReadToEnd();
+                        fileReader.Close();
                     }
                     model = new VModelFile(pointStr, pointGuideStr).VModel;
                     _viewModel.VModel = model;

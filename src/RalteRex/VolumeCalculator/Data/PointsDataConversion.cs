@@ -109,11 +109,12 @@ namespace RalteRex.VolumeCalculator.Data
         public void ParseDataFile(string dataFilePath)
         {
             _dataTxtFile = dataFilePath;
+            System.IO.StreamReader file = null;
             try
             {
                 string line;
                 // Read the file and display it line by line.  
-                System.IO.StreamReader file = new System.IO.StreamReader(dataFilePath);
+                file = new System.IO.StreamReader(dataFilePath);
                 //Skip header line
                 line = file.ReadLine();
                 // Together with the read before it and the read at the top of the loop, the first
@@ -141,16 +142,22 @@ namespace RalteRex.VolumeCalculator.Data
                 // failure.
                 Log = "Exception: " + ex.Message;
             }
+            finally
+            {
+                if (file != null)
+                    file.Close();
+            }
         }
 
         public void ParseDataFile_2(string dataFilePath)
         {
             _dataTxtFile = dataFilePath;
+            System.IO.StreamReader file = null;
             try
             {
                 string line;
                 // Read the file and display it line by line.  
-                System.IO.StreamReader file = new System.IO.StreamReader(dataFilePath);
+                file = new System.IO.StreamReader(dataFilePath);
                 //Skip header line
                 line = file.ReadLine();
                 // As in ParseDataFile, the first two lines of the file are never parsed.
@@ -171,16 +178,22 @@ namespace RalteRex.VolumeCalculator.Data
             {
                 Log = "Exception: " + ex.Message;
             }
+            finally
+            {
+                if (file != null)
+                    file.Close();
+            }
         }
 
         public void ParsePointsTxtFile(string dataFilePath)
         {
             _dataTxtFile = dataFilePath;
+            System.IO.StreamReader file = null;
             try
             {
                 string line;
                 // Read the file and display it line by line.  
-                System.IO.StreamReader file = new System.IO.StreamReader(dataFilePath);
+                file = new System.IO.StreamReader(dataFilePath);
                 // Starting with an empty string rather than a header read lets the loop parse from
                 // the very first line.
                 line = "";
@@ -199,6 +212,11 @@ namespace RalteRex.VolumeCalculator.Data
             catch (Exception ex)
             {
                 Log = "Exception: " + ex.Message;
+            }
+            finally
+            {
+                if (file != null)
+                    file.Close();
             }
         }
 
@@ -219,17 +237,15 @@ namespace RalteRex.VolumeCalculator.Data
             }
 
             // Log holds the exported text; if the write fails it is replaced by the exception
-            // message, yet true is still returned.
+            // message, and false is returned.
             Log = buffer;
             // Without an explicit path the file goes next to the last parsed source, named after
             // it with the format name as suffix.
-            WriteToFile(buffer, filePath == null ? GetFilePath(dataFileType) : filePath);
-
-            return true;
+            return WriteToFile(buffer, filePath == null ? GetFilePath(dataFileType) : filePath);
             
         }
 
-        private void WriteToFile(string buffer, string fileName)
+        private bool WriteToFile(string buffer, string fileName)
         {
             try
             {
@@ -239,10 +255,12 @@ namespace RalteRex.VolumeCalculator.Data
                 {
                     writer.Write(buffer);
                 }
+                return true;
             }
             catch (Exception ex)
             {
                 Log = "Exception: " + ex.Message;
+                return false;
             }
         }
     }

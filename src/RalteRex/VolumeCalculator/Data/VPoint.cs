@@ -32,7 +32,7 @@ namespace RalteRex.VolumeCalculator.Data
             angle = angle % 360;
             // For 270 the first step keeps 270, which is above 180, giving 90 - 180 = -90; for
             // -270 it gives 180 - 90 = 90.
-            angle = (angle < -180) ? (180 - Math.Abs(angle % 180)) : ((angle > 180) ? (Math.Abs(angle % 180) - 180) : angle);
+            angle = (angle <= -180) ? (180 - Math.Abs(angle % 180)) : ((angle > 180) ? (Math.Abs(angle % 180) - 180) : angle);
             return angle;
         }
     }

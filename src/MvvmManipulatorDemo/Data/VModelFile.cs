@@ -52,9 +52,8 @@ namespace MvvmManipulatorDemo.Data
             //Parse points buffer
             string[] lines = Regex.Split(points_buffer, "\r\n");
             int i = 1;
-            foreach (string item in lines)
+            foreach (string line in lines)
             {
-                string line = item; //for debug
                 if (String.IsNullOrEmpty(line))
                     continue;
                 string coordinatesString = line.Split(new char[] { ';' }).ElementAt(0);
@@ -72,9 +71,8 @@ namespace MvvmManipulatorDemo.Data
 
             //Parse points guides
             lines = Regex.Split(points_guide_buffer, "\r\n");
-            foreach (string item in lines)
+            foreach (string line in lines)
             {
-                string line = item;//for debug
                 // A '$' anywhere in a guide line ends the whole constructor, so later lines are
                 // never read; every guide line before it must hold a range, because an empty line
                 // has no '-' part and throws.

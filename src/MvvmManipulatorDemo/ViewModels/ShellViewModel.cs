@@ -93,7 +93,6 @@ namespace MvvmManipulatorDemo.ViewModels
                 return;
             }
 
-            var lines = new List<LinesVisual3D>();
             VModel.Triangles = new List<VPolygon>();
             foreach (var cell in voronoiMesh.Vertices) // cells are also vertex.
             {
@@ -273,11 +272,11 @@ namespace MvvmManipulatorDemo.ViewModels
             }
 
             var maxValueX =
-                listPoints.Select(c => (double)Math.Abs(c.Point3D.X)).ToList().Max();
+                listPoints.Select(c => Math.Abs(c.Point3D.X)).ToList().Max();
             var maxValueY =
-                listPoints.Select(c => (double)Math.Abs(c.Point3D.Y)).ToList().Max();
+                listPoints.Select(c => Math.Abs(c.Point3D.Y)).ToList().Max();
             var maxValueZ =
-                listPoints.Select(c => (double)Math.Abs(c.Point3D.Z)).ToList().Max();
+                listPoints.Select(c => Math.Abs(c.Point3D.Z)).ToList().Max();
             var listMaxValue = new List<double>() { maxValueX, maxValueY, maxValueZ };
             var maxValue = listMaxValue.Max();
 

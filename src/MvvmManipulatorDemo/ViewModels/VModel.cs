@@ -304,8 +304,7 @@ namespace MvvmManipulatorDemo.ViewModels
                 }
                 VPoints.Add(new VPoint(add + vPoint.Id, vPoint.Point3D) { Notes = notes });
             }
-            bool result = true;
-            return result;
+            return true;
         }
 
         public void AddTriangle(IList<int> listId)
@@ -366,16 +365,14 @@ namespace MvvmManipulatorDemo.ViewModels
             List<VLine> lines = new List<VLine>();
             foreach (VLine vLine in VLines)
             {
-                VLine foundLine = vLine;
-                if ((object)foundLine.Point1 == (object)point || (object)foundLine.Point2 == (object)point)
+                if (vLine.Point1 == point || vLine.Point2 == point)
                 {
-                    lines.Add(foundLine);
+                    lines.Add(vLine);
                 }
             }
             foreach (VLine line in lines)
             {
-                VLine line1 = line;
-                VLines.Remove(line1);
+                VLines.Remove(line);
             }
             return true;
         }

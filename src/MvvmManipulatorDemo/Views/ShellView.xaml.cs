@@ -282,8 +282,6 @@ namespace MvvmManipulatorDemo.Views
 
         private void showIdOfListPoint(bool isSelected = false)
         {
-            var textItemList = new List<BillboardTextItem>();
-
             if (_showIDOfAllPoints && !isSelected)
             {
                 CreateTextItem(_viewModel.VModel.VPoints);                
@@ -335,7 +333,7 @@ namespace MvvmManipulatorDemo.Views
             }
             catch (Exception ex)
             {
-                var result = MessageBox.Show("Hãy điền đúng tọa độ của điểm! \r\n" + ex.ToString());
+                MessageBox.Show("Hãy điền đúng tọa độ của điểm! \r\n" + ex.ToString());
             }
         }
 
@@ -366,7 +364,7 @@ namespace MvvmManipulatorDemo.Views
 
             catch (Exception ex)
             {
-                var result = MessageBox.Show("Hãy điền đúng Id của điểm! \r\n" + ex.ToString());
+                MessageBox.Show("Hãy điền đúng Id của điểm! \r\n" + ex.ToString());
             }
 
            
@@ -415,7 +413,7 @@ namespace MvvmManipulatorDemo.Views
         private void btTrytoRotatePoints(object sender, RoutedEventArgs e)
         {
             double rotateX = 0, rotateY = 0, rotateZ = 0;
-            int pivotX = 0, pivotY = 0, pivotZ = 0;
+            int pivotX = 0;
 
             try
             {
@@ -780,7 +778,7 @@ namespace MvvmManipulatorDemo.Views
 
             foreach (var vLine in _viewModel.VModel.OrderCoverLine(_viewModel.VModel.GetCoverLine()) )
             {
-                log += vLine.Point1.ToDataTypeString("") + "\r\n"; ;
+                log += vLine.Point1.ToDataTypeString("") + "\r\n";
                 log += vLine.Point2.ToDataTypeString("") + "\r\n";
             }
             ConsoleLog.Text = log;
@@ -817,7 +815,6 @@ namespace MvvmManipulatorDemo.Views
             {
                 if (dialog.FileNames.Count() >= 2)
                 {
-                    VModel model;
                     string pointStr, pointGuideStr;
 
                     if (dialog.FileNames[1].Contains("guide.txt"))
@@ -840,8 +837,7 @@ namespace MvvmManipulatorDemo.Views
                         pointGuideStr = fileReader.ReadToEnd();
                         fileReader.Close();
                     }
-                    model = new VModelFile(pointStr, pointGuideStr).VModel;
-                    _viewModel.VModel = model;
+                    _viewModel.VModel = new VModelFile(pointStr, pointGuideStr).VModel;
 
                     var linesVisual3D = new List<LinesVisual3D>();
                     foreach (var polygon in _viewModel.VModel.VolumeTriangles)

@@ -17,7 +17,6 @@ namespace MvvmManipulatorDemo.Visual3D
         public static Model3DGroup GetTriangles(VModel model)
         {
             var result = new Model3DGroup();          
-            IList<VPolygon> triangles = model.Triangles;
 
             var geometryModel3Ds = new List<GeometryModel3D>();
             foreach (VPolygon triangle in model.Triangles)

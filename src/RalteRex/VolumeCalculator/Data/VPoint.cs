@@ -180,8 +180,7 @@ namespace RalteRex.VolumeCalculator.Data
         /// </summary>
         public String DoubleFormat(double value, int length)
         {
-            Double am = value;
-            return am.ToString("0.0000").PadLeft(length, ' ');
+            return value.ToString("0.0000").PadLeft(length, ' ');
         }
         public VPoint(int pointId, Point3D point3d)
         {

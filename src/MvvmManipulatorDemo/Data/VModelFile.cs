@@ -170,11 +170,11 @@ namespace MvvmManipulatorDemo.Data
                 // Text after ';' (the note) is dropped; for example, @@4,9; //x links point 4 to
                 // point 9 in that order.
                 string lineExact = line.Split(new char[] { ';' }).First();
-                string id1 = lineExact.Split(new char[] { ',' }).ElementAt(1);
-                string id2 = lineExact.Split(new char[] { ',' }).ElementAt(0).Replace("@@", "");
+                string id2 = lineExact.Split(new char[] { ',' }).ElementAt(1);
+                string id1 = lineExact.Split(new char[] { ',' }).ElementAt(0).Replace("@@", "");
 
-                var pA = GetPointById(int.Parse(id2));
-                var pB = GetPointById(int.Parse(id1));
+                var pA = GetPointById(int.Parse(id1));
+                var pB = GetPointById(int.Parse(id2));
 
                 return new VLine(pA, pB);
             }
@@ -267,19 +267,19 @@ namespace MvvmManipulatorDemo.Data
         }
 
         //"##1,2,3,4,5;\r\n";
-        public string ToString(VPolygon triangles)
+        public string ToString(VPolygon polygon)
         {
             string result = "##";
-            for (int i = 0; i < triangles.VPoints.Count(); i++)
+            for (int i = 0; i < polygon.VPoints.Count(); i++)
             {
                 // The last id ends with ';' instead of ','; for ids 7 and 8 the line is ##7,8;.
-                if (i == triangles.VPoints.Count() - 1)
+                if (i == polygon.VPoints.Count() - 1)
                 {
-                    result += String.Format("{0};", triangles.VPoints.ElementAt(i).Id);
+                    result += String.Format("{0};", polygon.VPoints.ElementAt(i).Id);
                 }
                 else
                 {
-                    result += String.Format("{0},", triangles.VPoints.ElementAt(i).Id); 
+                    result += String.Format("{0},", polygon.VPoints.ElementAt(i).Id); 
                 }
             }
             return result + "\r\n";

@@ -36,18 +36,18 @@ namespace MvvmManipulatorDemo.ViewModels
 
         public IList<LinesVisual3D> GetLinesFromPoints(IList<VPoint> listPoints, Color color)
         {
-            var pointsVariable = listPoints.Select(c => c.Point3D);
+            var point3Ds = listPoints.Select(c => c.Point3D);
             var lines = new List<LinesVisual3D>();
-            for (int i = 0; i < pointsVariable.Count(); i++)
+            for (int i = 0; i < point3Ds.Count(); i++)
             {
                 var line = new LinesVisual3D { Color = color };
-                if (i == pointsVariable.Count() - 1)
+                if (i == point3Ds.Count() - 1)
                 {
-                    line.Points = new List<Point3D> { pointsVariable.ElementAt(i), pointsVariable.ElementAt(0) };
+                    line.Points = new List<Point3D> { point3Ds.ElementAt(i), point3Ds.ElementAt(0) };
                 }
                 else
                 {
-                    line.Points = new List<Point3D> { pointsVariable.ElementAt(i), pointsVariable.ElementAt(i + 1) };
+                    line.Points = new List<Point3D> { point3Ds.ElementAt(i), point3Ds.ElementAt(i + 1) };
                 }
 
                 lines.Add(line);
@@ -96,9 +96,9 @@ namespace MvvmManipulatorDemo.ViewModels
             VModel.Triangles = new List<VPolygon>();
             foreach (var cell in voronoiMesh.Vertices) // cells are also vertex.
             {
-                IList<VPoint> listCells = ConvertToVPoint(cell.Vertices, showPointWithoutZ);
+                IList<VPoint> cellPoints = ConvertToVPoint(cell.Vertices, showPointWithoutZ);
                 VModel.Triangles.Add(
-                    new VPolygon() { VPoints = listCells });
+                    new VPolygon() { VPoints = cellPoints });
             }
         }
 

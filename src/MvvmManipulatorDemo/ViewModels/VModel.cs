@@ -102,8 +102,8 @@ namespace MvvmManipulatorDemo.ViewModels
             List<VLine> result = new List<VLine>();
             foreach (var line in lines.ToList())
             {
-                var smames = lines.Where(c => c.Compare(line));
-                if (smames != null && smames.Count() == 1)
+                var sameLines = lines.Where(c => c.Compare(line));
+                if (sameLines != null && sameLines.Count() == 1)
                 {
                     result.Add(line);
                 }
@@ -142,15 +142,15 @@ namespace MvvmManipulatorDemo.ViewModels
         public List<LinesVisual3D> GetBaseCoverLine(double baseZ)
         {
             List<LinesVisual3D> result = new List<LinesVisual3D>();
-            var cheLine = GetCoverLine();
+            var coverLines = GetCoverLine();
             List<VLine> baseLines = new List<VLine>();
             BaseTriangles.Clear();
-            if (!cheLine.Any())
+            if (!coverLines.Any())
             {
                 return result;
             }
 
-            foreach (var line in cheLine)
+            foreach (var line in coverLines)
             {
                 var p1 = new VPoint(line.Point1.Id,
                     new Point3D() { X = line.Point1.Point3D.X, Y = line.Point1.Point3D.Y, Z = baseZ });
@@ -161,21 +161,21 @@ namespace MvvmManipulatorDemo.ViewModels
                     Z = baseZ
                 });
                 baseLines.Add(new VLine(p1, p2));
-                var p3 = new VPolygon()
+                var upperTriangle = new VPolygon()
                 {
                     VPoints = new List<VPoint>() { line.Point1, line.Point2, p2 }
 
                 };
-                result.AddRange(p3.GetVLines().Select(c => c.LineVisual(Colors.Black)));
-                var vp4 = new VPolygon()
+                result.AddRange(upperTriangle.GetVLines().Select(c => c.LineVisual(Colors.Black)));
+                var lowerTriangle = new VPolygon()
                 {
                     VPoints = new List<VPoint>() { line.Point1, p2, p1 }
 
                 };
-                result.AddRange(vp4.GetVLines().Select(c => c.LineVisual(Colors.Gray)));
+                result.AddRange(lowerTriangle.GetVLines().Select(c => c.LineVisual(Colors.Gray)));
 
-                BaseTriangles.Add(p3);
-                BaseTriangles.Add(vp4);
+                BaseTriangles.Add(upperTriangle);
+                BaseTriangles.Add(lowerTriangle);
 
                 result.Add(line.LineVisual(Colors.Red));
                 result.Add(new VLine(p1, p2).LineVisual(Colors.Blue));

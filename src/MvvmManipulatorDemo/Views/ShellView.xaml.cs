@@ -413,7 +413,7 @@ namespace MvvmManipulatorDemo.Views
         private void btTrytoRotatePoints(object sender, RoutedEventArgs e)
         {
             double rotateX = 0, rotateY = 0, rotateZ = 0;
-            int pivotX = 0;
+            int pivotId = 0;
 
             try
             {
@@ -427,7 +427,7 @@ namespace MvvmManipulatorDemo.Views
 
                 if (txtPivotX.Text != "")
                 {
-                    pivotX = int.Parse(txtPivotX.Text);
+                    pivotId = int.Parse(txtPivotX.Text);
                 }
                
             }
@@ -439,7 +439,7 @@ namespace MvvmManipulatorDemo.Views
 
             var listPoints = GetListVPointById();
 
-            _viewModel.RotateListOfPoints(listPoints, rotateX, rotateY, rotateZ, pivotX);
+            _viewModel.RotateListOfPoints(listPoints, rotateX, rotateY, rotateZ, pivotId);
             showPointBeforeAndAfterMoving(_viewModel.MovedPoints, listPoints);
 
             btAppliedRotating.IsEnabled = true;
@@ -532,13 +532,13 @@ namespace MvvmManipulatorDemo.Views
 
         private void RemovePoint_Click(object sender, RoutedEventArgs e)
         {
-            int ids;
-            if (!int.TryParse(pointId.Text, out ids))
+            int id;
+            if (!int.TryParse(pointId.Text, out id))
             {
                 MessageBox.Show("Hãy điền đúng Id của điểm!");
                 return;
             }
-            _viewModel.RemovePoints(new List<int> { ids });
+            _viewModel.RemovePoints(new List<int> { id });
 
             ShowOnViewPort();
         }
